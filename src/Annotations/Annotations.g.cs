@@ -1,0 +1,30 @@
+namespace EmpireOfSmoke.Annotations {
+    using System;
+    
+    
+    [System.Flags()]
+    public enum ImplicitUseKindFlags {
+        
+        Default = 7,
+        
+        Access = 1,
+        
+        Assign = 2,
+        
+        InstantiatedWithFixedConstructorSignature = 4,
+        
+        InstantiatedNoFixedConstructorSignature = 8,
+    }
+    
+    [System.Flags()]
+    public enum ImplicitUseTargetFlags {
+        
+        Default = 1,
+        
+        Itself = 1,
+        
+        Members = 2,
+        
+        WithMembers = 3,
+    }
+}

@@ -1,0 +1,10 @@
+namespace EmpireOfSmoke.Models {
+	/// <summary>
+	/// The colours a race can have.
+	/// </summary>
+	public enum RaceColor {
+		Red,
+		Green,
+		Blue
+	}
+}
