@@ -46,12 +46,11 @@ namespace EmpireOfSmoke
 
             var newPieces = new List<GamePiece>();
 
-            // The expanded battle pieces land only in this local list; the stored list is the
-            // original pieces.
+            // Pieces are expanded into their battle pieces, so a squadron fights as its fighters.
             newPieces.AddRange(a_pieces.SelectMany(piece => piece.BattlePieces, (piece, battlePiece) => battlePiece));
 
             _race   = a_race;
-            _pieces = a_pieces;
+            _pieces = newPieces;
         }
 
         public IEnumerable<GamePiece> Pieces
@@ -101,8 +100,9 @@ namespace EmpireOfSmoke
 
                 AddPiece(a_grid, starBaseControl);
 
-                // After the starbase the first fighter sits one row above it.
+                // After the starbase the first fighter sits one row above it, the next one below.
                 row -= rowAdd++;
+                upwards = false;
             }
 
             // Place fighters

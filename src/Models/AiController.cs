@@ -6,7 +6,6 @@ using EmpireOfSmoke.Models.Activities;
 using EmpireOfSmoke.Annotations;
 using EmpireOfSmoke.Models.Battle;
 using EmpireOfSmoke.Models.Controllers;
-using EmpireOfSmoke.Models.Delays;
 using EmpireOfSmoke.Models.Awards;
 
 using EmpireOfSmoke.Services;

@@ -112,14 +112,17 @@ namespace EmpireOfSmoke.Services
         }
 
         private Task _runTask;
+        // Cleared by EndRun, so the task stops instead of taking the next target.
+        private volatile bool _running;
         /// <summary>
         /// Runs on a background task. Each dequeued target is reduced by the smallest wait in the
         /// queue. For example, with waits A 3 and B 5, the minimum is 3, so A drops to 0 and acts.
         /// </summary>
         public void BeginRun()
         {
+            _running = true;
             _runTask = new Task(() => {
-                while (_targets.Any())
+                while (_running && _targets.Any())
                 {
                     var minWaitingTurns = _targets.Min(i => i.TurnsToWait);
                     var target = _targets.Dequeue();
@@ -153,7 +156,7 @@ namespace EmpireOfSmoke.Services
                         // replaced until this turn's state has ended.
                         _targetDispatcher.BeginInvoke(() => target.TakeTurn(CurrentState));
 
-                        while (!CurrentState.Ended)
+                        while (_running && !CurrentState.Ended)
                             Thread.Sleep(300);
                             
                     }
@@ -167,11 +170,11 @@ namespace EmpireOfSmoke.Services
 
         /// <summary>
         /// Ending the current state releases the task from its polling wait. Wait then blocks the
-        /// caller until the task returns.
+        /// caller until the task returns; the targets are cleared once it can re-queue none.
         /// </summary>
         public void EndRun()
         {
-            _targets.Clear();
+            _running = false;
             if (CurrentState != null)
                 CurrentState.EndTurn();
             if(_runTask != null)
@@ -179,6 +182,7 @@ namespace EmpireOfSmoke.Services
                 _runTask.Wait();
                 _runTask = null;
             }
+            _targets.Clear();
         }
 
         #endregion

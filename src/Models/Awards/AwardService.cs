@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using EmpireOfSmoke.Models.Battle;
-using EmpireOfSmoke.Models.Delays;
-using EmpireOfSmoke.Models.Delays.Battle;
 
 namespace EmpireOfSmoke.Models.Awards
 {
@@ -39,7 +37,7 @@ namespace EmpireOfSmoke.Models.Awards
         /// Bonuses compound multiplicatively and the result is floored. For example, distance 5
         /// with two +30% bonuses gives 5 × 1.3 × 1.3 = 8.45, which becomes 8.
         /// </summary>
-        public static int AugmentFiringDistance(Ship a_ship)
+        public static int AugmentFiringDistance(this Ship a_ship)
         {
             var modified = (double)a_ship.FiringDistance;
 
@@ -51,7 +49,7 @@ namespace EmpireOfSmoke.Models.Awards
             return (int)Math.Floor(modified);
         }
 
-        public static int AugmentFiringDistance(StarBase a_starBase)
+        public static int AugmentFiringDistance(this StarBase a_starBase)
         {
             var modified = (double)a_starBase.FiringDistance;
 
@@ -66,7 +64,7 @@ namespace EmpireOfSmoke.Models.Awards
         /// <summary>
         /// A piece that is neither a ship nor a star base gets its base strength unchanged.
         /// </summary>
-        public static int AugmentFiringStrength(GamePiece a_gamePiece)
+        public static int AugmentFiringStrength(this GamePiece a_gamePiece)
         {
             if (a_gamePiece is Ship)
                 return AugmentFiringStrength(a_gamePiece as Ship);
@@ -135,7 +133,7 @@ namespace EmpireOfSmoke.Models.Awards
         /// <summary>
         /// Only ship bonuses apply. For example, speed 3 with +70% gives 5.1, which floors to 5.
         /// </summary>
-        public static int AgumentSpeed(Ship a_ship)
+        public static int AgumentSpeed(this Ship a_ship)
         {
             var modified = (double)a_ship.Speed;
 
