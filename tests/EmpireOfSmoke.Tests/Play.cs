@@ -18,7 +18,8 @@ namespace EmpireOfSmoke.Tests
         private static readonly TimeSpan s_timeout = TimeSpan.FromSeconds(30);
 
         /// <summary>
-        /// Ends any earlier game, then shows a new page, which starts a new game.
+        /// Ends any earlier game, then shows a new page, which starts a new game, and waits for the
+        /// player's first orders: the turn loop waits on them while a test plays.
         /// </summary>
         public static MainPage Start()
         {
@@ -26,7 +27,7 @@ namespace EmpireOfSmoke.Tests
             PluginWindow.Size = new Size(900, 600);
             var page = new MainPage();
             PluginWindow.Show(page);
-            Until(() => true);
+            Until(() => Buttons().Any());
             return page;
         }
 
