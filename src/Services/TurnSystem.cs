@@ -112,7 +112,9 @@ namespace EmpireOfSmoke.Services
         }
 
         private Task _runTask;
-        // Cleared by EndRun, so the task stops instead of taking the next target.
+        /// <summary>
+        /// Cleared by EndRun, so the task stops instead of taking the next target.
+        /// </summary>
         private volatile bool _running;
         /// <summary>
         /// Runs on a background task. Each dequeued target is reduced by the smallest wait in the

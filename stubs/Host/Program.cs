@@ -60,7 +60,7 @@ namespace EmpireOfSmoke.Host
                 {
                     int number;
                     if (int.TryParse(typed.Trim(), out number) && number >= 1 && number <= buttons.Length)
-                        buttons[number - 1].RaiseClick();
+                        Deployment.Current.Dispatcher.BeginInvoke(buttons[number - 1].RaiseClick);
                     else
                         Console.WriteLine("Type the number of a button.");
                     changed = DateTime.Now;

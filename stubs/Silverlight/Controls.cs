@@ -147,47 +147,23 @@ namespace System.Windows.Controls
 
     public class Border : FrameworkElement
     {
-        private UIElement _child;
-
         public Thickness Padding { get; set; }
 
         public UIElement Child
         {
-            get { return _child; }
-            set { _child = Replace(this, _child, value); }
-        }
-
-        internal override IEnumerable<UIElement> VisualChildren
-        {
-            get { return Visuals.Of(_child); }
-        }
-
-        /// <summary>
-        /// Moves a single visual child of a_owner from a_old to a_new.
-        /// </summary>
-        internal static TChild Replace<TChild>(UIElement a_owner, TChild a_old, TChild a_new)
-        {
-            a_owner.RemoveVisualChild(a_old as UIElement);
-            a_owner.AddVisualChild(a_new as UIElement);
-            return a_new;
+            get { return (UIElement)SingleChild; }
+            set { SingleChild = value; }
         }
     }
 
     public class Viewbox : FrameworkElement
     {
-        private UIElement _child;
-
         public Stretch Stretch { get; set; }
 
         public UIElement Child
         {
-            get { return _child; }
-            set { _child = Border.Replace(this, _child, value); }
-        }
-
-        internal override IEnumerable<UIElement> VisualChildren
-        {
-            get { return Visuals.Of(_child); }
+            get { return (UIElement)SingleChild; }
+            set { SingleChild = value; }
         }
     }
 
@@ -200,39 +176,25 @@ namespace System.Windows.Controls
     /// </summary>
     public class ContentControl : Control
     {
-        private object _content;
-
         public object Content
         {
-            get { return _content; }
-            set { _content = Border.Replace(this, _content, value); }
-        }
-
-        internal override IEnumerable<UIElement> VisualChildren
-        {
-            get { return Visuals.Of(_content); }
+            get { return SingleChild; }
+            set { SingleChild = value; }
         }
 
         protected override Size MeasureOverride(Size a_availableSize)
         {
-            var text = _content as string;
+            var text = SingleChild as string;
             return text == null ? base.MeasureOverride(a_availableSize) : TextBlock.TextSize(text, 11, 10);
         }
     }
 
     public class UserControl : Control
     {
-        private UIElement _content;
-
         public UIElement Content
         {
-            get { return _content; }
-            set { _content = Border.Replace(this, _content, value); }
-        }
-
-        internal override IEnumerable<UIElement> VisualChildren
-        {
-            get { return Visuals.Of(_content); }
+            get { return (UIElement)SingleChild; }
+            set { SingleChild = value; }
         }
     }
 
@@ -260,15 +222,6 @@ namespace System.Windows.Controls
         public void Show()
         {
             PluginWindow.s_opened.Add(this);
-        }
-    }
-
-    internal static class Visuals
-    {
-        public static IEnumerable<UIElement> Of(object a_child)
-        {
-            var element = a_child as UIElement;
-            return element == null ? Enumerable.Empty<UIElement>() : new[] { element };
         }
     }
 

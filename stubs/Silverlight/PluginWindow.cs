@@ -14,7 +14,7 @@ namespace System.Windows
         internal static readonly List<ChildWindow> s_opened = new List<ChildWindow>();
         private static Size s_size = new Size(900, 600);
 
-        public static UIElement Root { get; private set; }
+        private static UIElement Root { get; set; }
 
         /// <summary>
         /// The window's size; the root is laid out at it after each batch of UI work.

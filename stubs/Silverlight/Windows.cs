@@ -3,7 +3,6 @@
 // is drawn.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Threading;
 
@@ -48,10 +47,6 @@ namespace System.Windows
             return X.GetHashCode() ^ Y.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0:0},{1:0}", X, Y);
-        }
     }
 
     public struct Size
@@ -311,6 +306,7 @@ namespace System.Windows
     public class FrameworkElement : UIElement
     {
         private readonly Dictionary<string, object> _names = new Dictionary<string, object>();
+        private object _singleChild;
 
         public double Width { get; set; } = double.NaN;
 
@@ -334,8 +330,6 @@ namespace System.Windows
 
         public object Tag { get; set; }
 
-        public string Name { get; set; }
-
         public ResourceDictionary Resources { get; } = new ResourceDictionary();
 
         public event RoutedEventHandler Loaded;
@@ -343,6 +337,26 @@ namespace System.Windows
         public event RoutedEventHandler Unloaded;
 
         public event SizeChangedEventHandler SizeChanged;
+
+        /// <summary>
+        /// The one child or content of a border, view box or content holder; an element joins the
+        /// tree.
+        /// </summary>
+        internal object SingleChild
+        {
+            get { return _singleChild; }
+            set
+            {
+                RemoveVisualChild(_singleChild as UIElement);
+                _singleChild = value;
+                AddVisualChild(value as UIElement);
+            }
+        }
+
+        internal override IEnumerable<UIElement> VisualChildren
+        {
+            get { return _singleChild is UIElement ? new[] { (UIElement)_singleChild } : Enumerable.Empty<UIElement>(); }
+        }
 
         /// <summary>
         /// Finds an element named in the XAML this element loaded, else in its parents' XAML.

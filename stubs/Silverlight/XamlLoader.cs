@@ -108,9 +108,6 @@ namespace System.Windows
 
         private static void Register(object a_target, string a_name, object a_component)
         {
-            var element = a_target as FrameworkElement;
-            if (element != null)
-                element.Name = a_name;
             var scope = a_component as FrameworkElement;
             if (scope != null)
                 scope.RegisterName(a_name, a_target);
