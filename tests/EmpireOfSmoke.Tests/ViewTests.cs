@@ -50,6 +50,11 @@ namespace EmpireOfSmoke.Tests
             Game.Current.CreateSquadron(player, home, Game.Current.CreateFighter(player, home));
             Assert.Equal(new[] { off, off, off, off }, Orders(fighter));
             Assert.Equal(new[] { off, off, off, off }, Orders(squadron));
+
+            var state = new TurnState();
+            new ShipOverlay(Game.Current.SystemMap, fighter, state).DefendSystem.RaiseClick();
+            Assert.IsType<DefendingSystem>(fighter.Activity);
+            Assert.True(state.Ended);
             Play.End();
         }
 
