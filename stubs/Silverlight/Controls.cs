@@ -288,10 +288,7 @@ namespace System.Windows.Controls
         {
             base.InsertItem(a_index, a_item);
             var template = _owner.ItemTemplate;
-            var element = template == null
-                ? new TextBlock { Text = a_item.ToString() }
-                : (UIElement)XamlLoader.Create(template.Content, template.Component, a_item);
-            _owner.ItemsPanel.Children.Insert(a_index, element);
+            _owner.ItemsPanel.Children.Insert(a_index, (UIElement)XamlLoader.Create(template.Content, template.Component, a_item));
         }
     }
 

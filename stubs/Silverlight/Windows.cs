@@ -317,11 +317,6 @@ namespace System.Windows
             get { return RenderSize.Width; }
         }
 
-        public double ActualHeight
-        {
-            get { return RenderSize.Height; }
-        }
-
         public Thickness Margin { get; set; }
 
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
