@@ -129,11 +129,13 @@ namespace EmpireOfSmoke
                 upwards = !upwards;
 
                 // When the fan leaves the grid, the next column back toward this side's edge is
-                // started from the middle.
+                // started from the middle, fanning out afresh.
                 if (row < 0 || row >= a_grid.Rows)
                 {
                     col  += a_side == GridSide.Left ? -1 : 1; 
                     row   = middleRow;
+                    rowAdd  = 1;
+                    upwards = true;
                 }
             }
 
@@ -141,6 +143,8 @@ namespace EmpireOfSmoke
 
             col     += a_side == GridSide.Left ? -1 : 1;
             row     = middleRow;
+            rowAdd  = 1;
+            upwards = true;
 
             foreach (var sleeper in sleepers.OrderByDescending(i => i.Health.Value))
             {
@@ -165,6 +169,8 @@ namespace EmpireOfSmoke
                 {
                     col  += a_side == GridSide.Left ? -1 : 1; 
                     row   = middleRow;
+                    rowAdd  = 1;
+                    upwards = true;
                 }
             }
         }

@@ -38,6 +38,7 @@ namespace EmpireOfSmoke
         private void OnLoaded ( object sender, RoutedEventArgs e )
         {
             _stat.StatChanged += OnStatChanged;
+            UpdateColor ();
         }
 
         private void OnUnloaded ( object sender, RoutedEventArgs e )

@@ -273,8 +273,9 @@ namespace EmpireOfSmoke
                     continue;
                 child.Measure(cellSize);
             }
-            // Claims all available space, so an infinite available size is passed straight back.
-            return a_availableSize;
+            // Claims all available space; along an infinite side it claims the scaled grid's extent.
+            return new Size(double.IsInfinity(a_availableSize.Width) ? gridSize.Width * scale : a_availableSize.Width,
+                            double.IsInfinity(a_availableSize.Height) ? gridSize.Height * scale : a_availableSize.Height);
         }
 
         /// <summary>
@@ -345,7 +346,7 @@ namespace EmpireOfSmoke
             DependencyProperty.RegisterAttached("Location", typeof(HexLocation), typeof(HexGrid), new PropertyMetadata(null));
 
         public static readonly DependencyProperty BoundsProperty =
-            DependencyProperty.RegisterAttached("Bounds", typeof(Rect), typeof(HexGrid), new PropertyMetadata(null));
+            DependencyProperty.RegisterAttached("Bounds", typeof(Rect), typeof(HexGrid), new PropertyMetadata(default(Rect)));
 
         public static readonly DependencyProperty ColumnsProperty =
             DependencyProperty.Register("Columns", typeof(int), typeof(HexGrid), new PropertyMetadata(5, OnColumnsPropertyChanged));

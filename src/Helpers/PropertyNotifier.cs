@@ -41,7 +41,7 @@ namespace EmpireOfSmoke.Helpers
             if ( type == null ) return;
 
             // Null or empty property names, and names without a public property, are ignored.
-            PropertyInfo propertyInfo = type.GetProperty ( e.PropertyName );
+            PropertyInfo propertyInfo = type.GetProperty ( e.PropertyName ?? string.Empty );
             if ( propertyInfo == null ) return;
             // Reads the value from the sender, which is expected to be the target itself.
             object value = propertyInfo.GetValue ( sender, null );

@@ -50,14 +50,14 @@ namespace EmpireOfSmoke.Models
       /// </summary>
       public void ChangeOwner(Race a_race)
       {
+         // Creating the base first kills any previous live base here, whose OnDie calls
+         // ChangeOwner(null) and so frees the system before the new owner takes it.
+         if (a_race != null) Game.Current.CreateStarBase(a_race, this);
          if (Owner != null) Owner.RemoveBonus(OccupyBonus);
          Owner = a_race;
          if (Owner != null)
          {
             Owner.AddBonus(OccupyBonus);
-            // Creating the base kills any previous live base here, whose OnDie calls
-            // ChangeOwner(null) and so runs this method again.
-            Game.Current.CreateStarBase(a_race, this);
          }
       }
 

@@ -37,6 +37,7 @@ namespace EmpireOfSmoke.Models
          a_fighter.Died += OnFighterDies;
          a_fighter.Changed += OnFighterChanged;
          _fighters.Add(a_fighter);
+         UpdateHealth();
       }
 
       public void RemoveMember(Fighter a_fighter)

@@ -47,9 +47,9 @@ namespace EmpireOfSmoke.Primitives
         public ReserveStat(int a_nMaximum)
             : this()
         {
-            // Value keeps its default of 100 and is not clamped here, so a maximum below 100
-            // leaves Value above Maximum until a setter runs.
+            // Value keeps its default of 100, clamped to a maximum below that.
             _nMaximum = a_nMaximum;
+            _nValue = Math.Min(_nValue, _nMaximum);
         }
 
         #endregion // Constructors
@@ -68,9 +68,9 @@ namespace EmpireOfSmoke.Primitives
                 {
                     _nMaximum = value;
 
-                    // Shrinking Maximum clamps Value without raising a Value change or
-                    // CurrentHitsZero, even if Value drops to 0.
-                    _nValue = Math.Min(_nValue, Maximum);
+                    // Shrinking Maximum clamps Value through its setter, so a Value change and
+                    // CurrentHitsZero are raised as for any other change.
+                    Value = Math.Min(_nValue, Maximum);
 
                     RaisePropertyChanged("Maximum");
 

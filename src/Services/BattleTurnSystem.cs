@@ -40,9 +40,11 @@ namespace EmpireOfSmoke.Services
 
         public void UnregisterTarget(TTarget a_turnTarget)
         {
-            // The pointer is not adjusted, and targets after the removed one shift down by one
-            // index.
-            _targets.Remove(a_turnTarget);
+            // Targets after the removed one shift down by one index, so a pointer at or past it
+            // steps back with them.
+            var index = _targets.IndexOf(a_turnTarget);
+            if (_targets.Remove(a_turnTarget) && index <= _targetPointer)
+                _targetPointer--;
         }
 
         /// <summary>

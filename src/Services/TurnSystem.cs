@@ -126,8 +126,15 @@ namespace EmpireOfSmoke.Services
             _runTask = new Task(() => {
                 while (_running && _targets.Any())
                 {
-                    var minWaitingTurns = _targets.Min(i => i.TurnsToWait);
-                    var target = _targets.Dequeue();
+                    int minWaitingTurns;
+                    ITurnTarget target;
+                    // The queue is shared with RegisterTarget on the UI thread, so it is only
+                    // touched under its lock.
+                    lock (l_targets)
+                    {
+                        minWaitingTurns = _targets.Min(i => i.TurnsToWait);
+                        target = _targets.Dequeue();
+                    }
                     // Dead targets are not re-enqueued, so they leave the rotation.
                     if(target.IsDead) { continue; }
 
@@ -139,7 +146,9 @@ namespace EmpireOfSmoke.Services
                         {
                             // The current target is already dequeued, so watchers get a snapshot
                             // of the others, not the live queue.
-                            var targetsArray = _targets.ToArray();
+                            ITurnTarget[] targetsArray;
+                            lock (l_targets)
+                                targetsArray = _targets.ToArray();
                             foreach (var watcher in _turnWatchers)
                             {
                                 _targetDispatcher.BeginInvoke(() =>
@@ -164,7 +173,8 @@ namespace EmpireOfSmoke.Services
                     }
 
                     // Living targets go to the back of the queue whether or not they acted.
-                    _targets.Enqueue(target);
+                    lock (l_targets)
+                        _targets.Enqueue(target);
                 }
             });
             _runTask.Start();
@@ -184,7 +194,8 @@ namespace EmpireOfSmoke.Services
                 _runTask.Wait();
                 _runTask = null;
             }
-            _targets.Clear();
+            lock (l_targets)
+                _targets.Clear();
         }
 
         #endregion

@@ -36,16 +36,19 @@ namespace EmpireOfSmoke.Tests
         }
 
         [Fact]
-        public void HexLocation_NeighboursOfBothParitiesAreOneStepAway()
+        public void HexLocation_NeighboursOfBothParitiesAreOneStepAwayAtTheirBearings_ColumnsKeepTheirParity()
         {
             foreach (var location in new[] { new HexLocation(2, 2, 0), new HexLocation(2, 2, 1) })
             {
                 var neighbours = new[] { location.Up, location.Down, location.UpLeft, location.DownLeft, location.UpRight, location.DownRight };
                 Assert.All(neighbours, neighbour => Assert.Equal(1, location.GetDistance(neighbour)));
+                Assert.Equal(new[] { -90.0, 90, -150, 150, -30, 30 }, neighbours.Select(neighbour => System.Math.Round(location.GetAngle(neighbour), 6)));
                 Assert.Equal(6, neighbours.Distinct().Count());
                 Assert.DoesNotContain(location, neighbours);
             }
             Assert.Equal(4, new HexLocation(0, 0, 0).GetDistance(new HexLocation(2, 0, 0)));
+            Assert.Equal(new HexLocation(2, 3, 0), new HexLocation(4, 3));
+            Assert.Equal(new HexLocation(2, 3, 1), new HexLocation(5, 3));
         }
 
         [Fact]
@@ -71,6 +74,14 @@ namespace EmpireOfSmoke.Tests
 
             Assert.Equal(new GamePiece[] { left }, _grid.GetPiecesWithinAngle(piece, 170, 40));
             Assert.Equal(new GamePiece[] { right }, _grid.GetPiecesWithinAngle(piece, 0, 40));
+        }
+
+        [Fact]
+        public void HexGrid_MeasuredWithAnOpenHeight_WantsTheScaledGridHeight()
+        {
+            _grid.Measure(new Size(155, double.PositiveInfinity));
+            Assert.Equal(155, _grid.DesiredSize.Width);
+            Assert.Equal(10 * (10 * System.Math.Sqrt(3) + System.Math.Sqrt(3) / 2), _grid.DesiredSize.Height, 6);
         }
 
         [Fact]
@@ -101,7 +112,7 @@ namespace EmpireOfSmoke.Tests
         }
 
         [Fact]
-        public void BattleTurnSystem_RoundRobinSkipsInactive_NoneActiveGivesNone()
+        public void BattleTurnSystem_RoundRobinSkipsInactive_NoneActiveGivesNone_RemovalKeepsTheOrder()
         {
             var activity = new Activity();
             var turns = new BattleTurnSystem<string>(activity);
@@ -113,14 +124,18 @@ namespace EmpireOfSmoke.Tests
             Assert.Equal(new[] { "a", "b", "a" }, Enumerable.Range(0, 3).Select(i => turns.GetNextTarget()));
             activity.Inactive.UnionWith(new[] { "a", "b" });
             Assert.Null(turns.GetNextTarget());
+
+            activity.Inactive.Clear();
+            turns.UnregisterTarget("a");
+            Assert.Equal(new[] { "b", "c" }, Enumerable.Range(0, 2).Select(i => turns.GetNextTarget()));
         }
 
         [Fact]
-        public void BattleRace_PlacesSidesApartWithNoTwoPiecesOnACell()
+        public void BattleRace_PlacesSidesApartWithNoTwoPiecesOnACell_FullColumnsFanOutAgain()
         {
             var grid = new HexGrid { Columns = 20, Rows = 11 };
             var pieces = new GamePiece[] { new StarBase(_red, s_system), new Sleeper(_red, s_system), new Sleeper(_red, s_system) }
-                .Concat(Enumerable.Range(0, 5).Select(i => new Fighter(_red, s_system))).ToArray();
+                .Concat(Enumerable.Range(0, 12).Select(i => new Fighter(_red, s_system))).ToArray();
             var enemy = new Fighter(_green, s_system);
 
             new BattleRace(_red, pieces).PlacePieces(grid, GridSide.Left);
@@ -130,6 +145,7 @@ namespace EmpireOfSmoke.Tests
             Assert.DoesNotContain(null, locations);
             Assert.Equal(locations.Length, locations.Distinct().Count());
             Assert.Equal(new HexLocation(5, 5), locations[0]);
+            Assert.All(locations.Take(pieces.Length), location => Assert.InRange(2 * location.X + location.Z, 3, 5));
             Assert.Equal(new HexLocation(15, 5), grid.GetPieceLocation(enemy));
         }
 

@@ -269,6 +269,7 @@ namespace EmpireOfSmoke.Tests
             second.Health.Value -= 30;
             Assert.Equal(200, squadron.Health.Maximum);
             Assert.Equal(170, squadron.Health.Value);
+            Assert.Equal(170, new Squadron(Game.Current.PlayerRace, Home, first, second).Health.Value);
             Play.End();
         }
 

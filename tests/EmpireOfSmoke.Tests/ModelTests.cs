@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using EmpireOfSmoke.Contracts;
@@ -62,14 +63,18 @@ namespace EmpireOfSmoke.Tests
         }
 
         [Fact]
-        public void ChangeOwner_MovesTheBonusAndBuildsABase_TheBaseDyingFreesTheSystem()
+        public void ChangeOwner_MovesTheBonusAndReplacesTheBase_TheBaseDyingFreesTheSystem()
         {
             Play.Start();
             var system = Game.Current.SystemMap.Systems.First(s => s.Owner == null && s.OccupyBonus != null);
             var race = Game.Current.PlayerRace;
+            var computer = JobTests.Computer;
 
+            system.ChangeOwner(computer);
             system.ChangeOwner(race);
+            Assert.Same(race, system.Owner);
             Assert.Contains(system.OccupyBonus, race.Bonuses);
+            Assert.DoesNotContain(system.OccupyBonus, computer.Bonuses);
             var starBase = Game.Current.GetLocalPieces(system).OfType<StarBase>().Single();
             Assert.Same(race, starBase.Race);
 
@@ -87,6 +92,7 @@ namespace EmpireOfSmoke.Tests
         [Fact]
         public void ReserveStat_ClampsToItsRange_HitsZeroOnceOnTheWayDown()
         {
+            Assert.Equal(50, new ReserveStat(50).Value);
             var stat = new ReserveStat(100);
             var zeros = 0;
             stat.CurrentHitsZero += (s, e) => zeros++;
@@ -127,6 +133,31 @@ namespace EmpireOfSmoke.Tests
             Assert.Equal(0, difference.Minimum);
             Assert.Equal(1, difference.Maximum);
             Assert.Equal("0", RangedStat.Empty.ToString());
+        }
+
+        private class Notifying : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            public void RaiseAllChanged()
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(null));
+            }
+        }
+
+        [Fact]
+        public void PropertyNotifier_HandsOnTheNewValue_IgnoresAnAllPropertiesChange()
+        {
+            var stat = new ReserveStat();
+            var values = new List<object>();
+            new PropertyNotifier(stat, "Value", (target, value) => values.Add(value));
+            stat.Value = 40;
+            Assert.Equal(new object[] { 40 }, values);
+
+            var notifying = new Notifying();
+            new PropertyNotifier(notifying, "Value", (target, value) => values.Add(value));
+            notifying.RaiseAllChanged();
+            Assert.Single(values);
         }
 
         [Fact]

@@ -27,11 +27,10 @@ namespace EmpireOfSmoke.Models.Battle
 
         public HexLocation(int a_column, int a_row)
         {
-            // Column 4 gives X = 2. Even columns give Z = 1, so this inverts the 2X + Z mapping
-            // that GetDistance uses.
+            // Column 4 gives X = 2 and Z = 0, column 5 gives X = 2 and Z = 1, so column = 2X + Z.
             _x = (int)Math.Floor(a_column/2.0);
             _y = a_row;
-            _z = ((_x*2) == a_column) ? 1 : 0;
+            _z = ((_x*2) == a_column) ? 0 : 1;
         }
 
         public HexLocation Up
@@ -127,19 +126,19 @@ namespace EmpireOfSmoke.Models.Battle
 
         public double GetAngle([NotNull] HexLocation a_other)
         {
-            // Horizontal spacing per X relative to a row height of 1. Z = 1 cells shift down half
-            // a row.
-            var smallRadius = .75/Math.Sqrt(3);
+            // Horizontal spacing per column (2X + Z) relative to a row height of 1. Z = 0 cells
+            // shift down half a row, as the grid lays them out.
+            var smallRadius = 1.5/Math.Sqrt(3);
             const int radius = 1;
 
-            var point = new Point(smallRadius* X, radius*Y);
+            var point = new Point(smallRadius* (X*2 + Z), radius*Y);
 
-            if (Z == 1)
+            if (Z == 0)
                 point.Y += (radius/2.0);
 
-            var otherPoint = new Point(smallRadius* a_other.X, radius * a_other.Y);
+            var otherPoint = new Point(smallRadius* (a_other.X*2 + a_other.Z), radius * a_other.Y);
             
-            if (a_other.Z == 1)
+            if (a_other.Z == 0)
                 otherPoint.Y += (radius/2.0);
 
             return point.Angle(otherPoint);
