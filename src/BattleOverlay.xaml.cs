@@ -298,7 +298,7 @@ namespace EmpireOfSmoke
         public void SelectShipActivity(Ship a_ship)
         {
             // Each reachable hex gets a step button; the click moves the ship and ends its turn.
-            var locations = Hex.GetStepLocations(a_ship, a_ship.AgumentSpeed());
+            var locations = Hex.GetStepLocations(a_ship, a_ship.AugmentSpeed());
 
             // Add locations for stepping action
 

@@ -186,10 +186,10 @@ namespace EmpireOfSmoke.Models
                 var enemyLocation = battleMap.GetPieceLocation(closestEnemyShip);
                 var distanceToCloses = currentLocation.GetDistance(enemyLocation);
 
-                if (distanceToCloses > AwardService.AgumentSpeed(a_sleeper)*3.0)
+                if (distanceToCloses > AwardService.AugmentSpeed(a_sleeper)*3.0)
                     return;
 
-                var speed = AwardService.AgumentSpeed(a_sleeper);
+                var speed = AwardService.AugmentSpeed(a_sleeper);
                 var destination = battleMap.GetStepFarthestFrom(a_sleeper, speed, closestEnemyShip);
 
                 if (destination == null)
@@ -225,7 +225,7 @@ namespace EmpireOfSmoke.Models
                 
                 var otherShips = battleMap.GetClosestPieces(a_fighter).Where(ship => ship.Race != a_fighter.Race);
                 closestEnemyShip = otherShips.FirstOrDefault();
-                var speed = AwardService.AgumentSpeed(a_fighter);
+                var speed = AwardService.AugmentSpeed(a_fighter);
                 var destination = battleMap.GetStepClosestTo(a_fighter, speed, closestEnemyShip);
 
                 if (destination != null)

@@ -152,7 +152,7 @@ namespace EmpireOfSmoke.Tests
             var fighter = Game.Current.CreateFighter(Game.Current.PlayerRace, wormhole.System2);
 
             fighter.ChangeActivity(new Traversal(wormhole, wormhole.System1));
-            Assert.Equal((int)Math.Ceiling(wormhole.Length / fighter.AgumentSpeed()), fighter.TurnsToWait);
+            Assert.Equal((int)Math.Ceiling(wormhole.Length / fighter.AugmentSpeed()), fighter.TurnsToWait);
 
             var state = new TurnState();
             fighter.TakeTurn(state);
@@ -239,14 +239,14 @@ namespace EmpireOfSmoke.Tests
             if (starBase != null)
                 starBase.Kill();
             var sleeper = Game.Current.CreateSleeper(Game.Current.PlayerRace, system);
-            Assert.Equal(2, fighter.AgumentSpeed());
+            Assert.Equal(2, fighter.AugmentSpeed());
 
             page.SelectShipActivity(sleeper, sleeper.Activity, new TurnState());
             Play.Button("Land").RaiseClick();
 
             Assert.Same(Game.Current.PlayerRace, system.Owner);
             Assert.Contains(system.OccupyBonus, Game.Current.PlayerRace.Bonuses);
-            Assert.Equal(3, fighter.AgumentSpeed());
+            Assert.Equal(3, fighter.AugmentSpeed());
             Assert.Equal(system.OccupyBonus.Name, PluginWindow.TakeOpenedWindows().Last().Title);
             Play.End();
         }

@@ -189,7 +189,7 @@ namespace EmpireOfSmoke.Tests
 
             Assert.Equal(6, fighter.AugmentFiringDistance());
             Assert.Equal(19, fighter.AugmentFiringStrength());
-            Assert.Equal(2, fighter.AgumentSpeed());
+            Assert.Equal(2, fighter.AugmentSpeed());
             Assert.Equal(7, starBase.AugmentFiringDistance());
             Assert.Equal(19, ((GamePiece)starBase).AugmentFiringStrength());
 

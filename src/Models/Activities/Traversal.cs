@@ -20,7 +20,7 @@ namespace EmpireOfSmoke.Models.Activities
         /// </summary>
         public override double CalculateTime(Ship a_ship)
         {
-            return _wormhole.Length / AwardService.AgumentSpeed(a_ship);
+            return _wormhole.Length / AwardService.AugmentSpeed(a_ship);
         }
 
         public override void Act(Ship a_ship, TurnState a_state)

@@ -133,7 +133,7 @@ namespace EmpireOfSmoke.Models.Awards
         /// <summary>
         /// Only ship bonuses apply. For example, speed 3 with +70% gives 5.1, which floors to 5.
         /// </summary>
-        public static int AgumentSpeed(this Ship a_ship)
+        public static int AugmentSpeed(this Ship a_ship)
         {
             var modified = (double)a_ship.Speed;
 
