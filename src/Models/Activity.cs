@@ -8,12 +8,12 @@ namespace EmpireOfSmoke.Models
     /// </summary>
     public abstract class Activity<TActor> where TActor : GamePiece
     {
-        public abstract void Act(TActor a_ship, TurnState a_state);
+        public abstract void Act(TActor a_actor, TurnState a_state);
 
         /// <summary>
         /// Default duration is one time unit.
         /// </summary>
-        public virtual double CalculateTime(TActor a_starBase)
+        public virtual double CalculateTime(TActor a_actor)
         {
             return 1d;
         }

@@ -20,14 +20,14 @@ namespace EmpireOfSmoke.Models.Activities
             return _buildTime / a_starBase.BuildSpeed;
         }
 
-        public override void Act(StarBase a_ship, TurnState a_state)
+        public override void Act(StarBase a_starBase, TurnState a_state)
         {
             // EndTurn runs in finally so the turn ends even when creating the fighter throws.
             try
             {
-                Game.Current.CreateFighter(a_ship.Race, a_ship.System);
+                Game.Current.CreateFighter(a_starBase.Race, a_starBase.System);
                 // Afterwards the base returns to waiting so its controller picks again next turn.
-                a_ship.ChangeActivity(new StarBaseWaiting());
+                a_starBase.ChangeActivity(new StarBaseWaiting());
             }
             finally
             {

@@ -19,13 +19,13 @@ namespace EmpireOfSmoke.Models.Activities
             return _buildTime / a_starBase.BuildSpeed;
         }
 
-        public override void Act(StarBase a_ship, TurnState a_state)
+        public override void Act(StarBase a_starBase, TurnState a_state)
         {
             // EndTurn in finally keeps the turn moving even if creating the sleeper throws.
             try
             {
-                Game.Current.CreateSleeper(a_ship.Race, a_ship.System);
-                a_ship.ChangeActivity(new StarBaseWaiting());
+                Game.Current.CreateSleeper(a_starBase.Race, a_starBase.System);
+                a_starBase.ChangeActivity(new StarBaseWaiting());
             }
             finally
             {

@@ -12,10 +12,10 @@ namespace EmpireOfSmoke.Models.Activities
             get { return "Standby 1 turn"; }
         }
 
-        public override void Act(StarBase a_ship, TurnState a_state)
+        public override void Act(StarBase a_starBase, TurnState a_state)
         {
             // The race picks the next activity and must end the turn.
-            a_ship.Race.SelectActivity<StarBase>(a_ship, this, a_state);
+            a_starBase.Race.SelectActivity<StarBase>(a_starBase, this, a_state);
         }
     }
 }
