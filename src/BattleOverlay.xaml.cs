@@ -69,10 +69,8 @@ namespace EmpireOfSmoke
 
         public void PlacePieces(HexGrid a_grid, GridSide a_side)
         {
-            // Rows and columns are swapped here: col is measured against grid columns and row
-            // against grid rows.
-            var rows = a_grid.Columns;
-            var cols = a_grid.Rows;
+            var columns = a_grid.Columns;
+            var rows = a_grid.Rows;
 
             var starBase    = Pieces.OfType<StarBase>().FirstOrDefault();
             var sleepers    = Pieces.OfType<Sleeper>().ToArray();
@@ -82,11 +80,11 @@ namespace EmpireOfSmoke
             var col         = 5;
 
             if (a_side == GridSide.Right)
-                col = rows - 5;
+                col = columns - 5;
 
             int middleRow;
             // Placement starts at the middle row; for 7 rows that is row 3.
-            var row     = middleRow = (int)Math.Floor(cols / 2.0);
+            var row     = middleRow = (int)Math.Floor(rows / 2.0);
             var rowAdd  = 1;
             var upwards = true;
 
@@ -109,11 +107,11 @@ namespace EmpireOfSmoke
 
             foreach (var fighter in fighters.OrderByDescending(i => i.Health.Value))
             {
-                var controll = new FighterControl(fighter);
+                var control = new FighterControl(fighter);
 
-                HexGrid.SetLocation(controll, new HexLocation(col, row));
+                HexGrid.SetLocation(control, new HexLocation(col, row));
 
-                AddPiece(a_grid, controll);
+                AddPiece(a_grid, control);
 
                 if (upwards)
                 {

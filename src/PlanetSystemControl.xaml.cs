@@ -134,7 +134,7 @@ namespace EmpireOfSmoke
                 var pieces = _planetSystem.GetAllPieces();
                 var ships = pieces.OfType<Ship>();
 
-                int ships_count = ships.Count();
+                int shipsCount = ships.Count();
 
                 // Concurrently, calculate the health of the occupants.
                 int maximum = pieces.Sum(i => i.Health.Maximum);
@@ -155,7 +155,7 @@ namespace EmpireOfSmoke
                     _occupantHealths.Value = value;
                 }
 
-                if (ships_count > 0)
+                if (shipsCount > 0)
                 {
                     Occupants.Visibility = Visibility.Visible;
 
@@ -169,7 +169,7 @@ namespace EmpireOfSmoke
                     else
                         Occupants.Foreground = new SolidColorBrush(Colors.White);
 
-                    Occupants.Text = string.Format("{0}", ships_count);
+                    Occupants.Text = string.Format("{0}", shipsCount);
                 }
                 else
                 {

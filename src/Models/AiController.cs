@@ -74,7 +74,7 @@ namespace EmpireOfSmoke.Models
         {
             try
             {
-                var origen = a_currentActivity.CurrentSystem;
+                var origin = a_currentActivity.CurrentSystem;
                 var systems = Game.Current.SystemMap.GetConnectedSystems(a_currentActivity.CurrentSystem).ToList();
 
                 // The connected systems are listed before this roll, even though the defend branch
@@ -82,17 +82,17 @@ namespace EmpireOfSmoke.Models
                 if (Game.Random.Next(10) == 0)
                 {
                     Debug.WriteLine("AI: Ship defending.");
-                    a_ship.ChangeActivity(new DefendingSystem(origen));
+                    a_ship.ChangeActivity(new DefendingSystem(origin));
                 }
                 else
                 {
                     // If there are no connected systems, the index is out of range and throws, but
                     // the finally block still ends the turn.
                     var randomIndex = Game.Random.Next(systems.Count);
-                    var destiny = systems[randomIndex];
-                    var wormhole = Game.Current.SystemMap.GetConnectingWormhole(origen, destiny);
+                    var destination = systems[randomIndex];
+                    var wormhole = Game.Current.SystemMap.GetConnectingWormhole(origin, destination);
                     Debug.WriteLine("AI: Ship traversing.");
-                    a_ship.ChangeActivity(new Traversal(wormhole, destiny));
+                    a_ship.ChangeActivity(new Traversal(wormhole, destination));
                 }
             }
             finally
@@ -106,15 +106,15 @@ namespace EmpireOfSmoke.Models
         {
             try
             {
-                var origen = a_currentActivity.CurrentSystem;
+                var origin = a_currentActivity.CurrentSystem;
                 var systems = Game.Current.SystemMap.GetConnectedSystems(a_currentActivity.CurrentSystem).ToList();
 
                 // An unowned current system is claimed for the sleeper's race, and the sleeper is
                 // consumed in the process.
-                if (origen.Owner == null)
+                if (origin.Owner == null)
                 {
                     Debug.WriteLine("AI: Sleeper ship landed.");
-                    origen.ChangeOwner(a_ship.Race);
+                    origin.ChangeOwner(a_ship.Race);
                     a_ship.Kill();
                 }
                 else
@@ -127,10 +127,10 @@ namespace EmpireOfSmoke.Models
                         systems = preferredSystem.ToList();
 
                     var randomIndex = Game.Random.Next(systems.Count);
-                    var destiny = systems[randomIndex];
-                    var wormhole = Game.Current.SystemMap.GetConnectingWormhole(origen, destiny);
+                    var destination = systems[randomIndex];
+                    var wormhole = Game.Current.SystemMap.GetConnectingWormhole(origin, destination);
                     Debug.WriteLine("AI: Sleeper ship traversing.");
-                    a_ship.ChangeActivity(new Traversal(wormhole, destiny));
+                    a_ship.ChangeActivity(new Traversal(wormhole, destination));
                 }
             }
             finally
@@ -184,9 +184,9 @@ namespace EmpireOfSmoke.Models
 
                 var currentLocation = battleMap.GetPieceLocation(a_sleeper);
                 var enemyLocation = battleMap.GetPieceLocation(closestEnemyShip);
-                var distanceToCloses = currentLocation.GetDistance(enemyLocation);
+                var distanceToClosest = currentLocation.GetDistance(enemyLocation);
 
-                if (distanceToCloses > AwardService.AugmentSpeed(a_sleeper)*3.0)
+                if (distanceToClosest > AwardService.AugmentSpeed(a_sleeper)*3.0)
                     return;
 
                 var speed = AwardService.AugmentSpeed(a_sleeper);
@@ -214,7 +214,7 @@ namespace EmpireOfSmoke.Models
                 var battleMap = a_uiHarness.BattleMap;
 
                 //Get closest enemy ship.
-                var enemyShipsInRange = battleMap.GetPiecesWithinRange(a_fighter, AwardService.AugmentFiringDistance((Ship)a_fighter)).Where(ship => ship.Race != a_fighter.Race);
+                var enemyShipsInRange = battleMap.GetPiecesWithinRange(a_fighter, AwardService.AugmentFiringDistance(a_fighter)).Where(ship => ship.Race != a_fighter.Race);
                 var closestEnemyShip = enemyShipsInRange.FirstOrDefault();
 
                 if (closestEnemyShip != null)

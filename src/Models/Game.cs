@@ -56,8 +56,7 @@ namespace EmpireOfSmoke.Models
          // Throws if every system is already owned, because Next(0) returns 0 and indexing an
          // empty array fails.
          PlanetSystem[] unclaimedPlanets = SystemMap.Systems.Where(i => i.Owner == null).ToArray();
-         int num = Random.Next(unclaimedPlanets.Length);
-         var planet = unclaimedPlanets[num];
+         var planet = unclaimedPlanets[Random.Next(unclaimedPlanets.Length)];
          // Claiming a system also creates a star base there through ChangeOwner.
          planet.ChangeOwner(race);
       }
@@ -67,8 +66,7 @@ namespace EmpireOfSmoke.Models
          var controller = new PlayerController(a_uiHarness);
          PlayerRace = new Race(controller, a_color);
          PlanetSystem[] unclaimedPlanets = SystemMap.Systems.Where(i => i.Owner == null).ToArray();
-         int num = Random.Next(unclaimedPlanets.Length);
-         var planet = unclaimedPlanets[num];
+         var planet = unclaimedPlanets[Random.Next(unclaimedPlanets.Length)];
          planet.ChangeOwner(PlayerRace);
 
          // Only the player is told about the bonus of the starting system.
@@ -90,40 +88,40 @@ namespace EmpireOfSmoke.Models
 
       public StarBase CreateStarBase(Race a_race, PlanetSystem a_planetSystem)
       {
-         var obj = new StarBase(a_race, a_planetSystem);
+         var starBase = new StarBase(a_race, a_planetSystem);
          // The new base is registered before the old one is killed; the old one's death clears the
          // owner of the system.
-         _turnSystem.RegisterTarget(obj);
+         _turnSystem.RegisterTarget(starBase);
          // Only a living base in the same system is replaced, so at most one live base is expected
          // per system.
          StarBase old = _gamePieces.OfType<StarBase>().FirstOrDefault(i => i.System == a_planetSystem && !i.IsDead);
          if (old != null) old.Kill();
-         _gamePieces.Add(obj);
-         return obj;
+         _gamePieces.Add(starBase);
+         return starBase;
       }
 
       public Fighter CreateFighter(Race a_race, PlanetSystem a_initialSystem)
       {
-         var obj = new Fighter(a_race, a_initialSystem);
-         _gamePieces.Add(obj);
-         _turnSystem.RegisterTarget(obj);
-         return obj;
+         var fighter = new Fighter(a_race, a_initialSystem);
+         _gamePieces.Add(fighter);
+         _turnSystem.RegisterTarget(fighter);
+         return fighter;
       }
 
       public Sleeper CreateSleeper(Race a_race, PlanetSystem a_initialSystem)
       {
-         var obj = new Sleeper(a_race, a_initialSystem);
-         _gamePieces.Add(obj);
-         _turnSystem.RegisterTarget(obj);
-         return obj;
+         var sleeper = new Sleeper(a_race, a_initialSystem);
+         _gamePieces.Add(sleeper);
+         _turnSystem.RegisterTarget(sleeper);
+         return sleeper;
       }
 
       public Squadron CreateSquadron(Race a_race, PlanetSystem a_initialSystem, params Fighter[] a_fighters)
       {
-         var obj = new Squadron(a_race, a_initialSystem, a_fighters);
-         _gamePieces.Add(obj);
-         _turnSystem.RegisterTarget(obj);
-         return obj;
+         var squadron = new Squadron(a_race, a_initialSystem, a_fighters);
+         _gamePieces.Add(squadron);
+         _turnSystem.RegisterTarget(squadron);
+         return squadron;
       }
 
       public IEnumerable<Ship> GetRaceShips(Race a_race)

@@ -75,12 +75,11 @@ namespace EmpireOfSmoke.Models
                     var planetSystemLocation = new Point();
                     planetSystemLocation.X = rnd.NextDouble()*150;
                     planetSystemLocation.Y = rnd.NextDouble()*100;
-                    var sls = planetSystemLocation;
-                    var npspc = (from s in _systems
-                                 where PointHelper.Distance(s.Location, sls) < spacing
-                                 select s);
+                    var tooClose = (from s in _systems
+                                    where PointHelper.Distance(s.Location, planetSystemLocation) < spacing
+                                    select s);
 
-                    if (npspc.Any())
+                    if (tooClose.Any())
                     {
                         tries++;
                         if (tries > a_density)
@@ -101,16 +100,16 @@ namespace EmpireOfSmoke.Models
             // The stack pops the last bonus from GetBonuses first. Each bonus goes to a different
             // random system. Extra bonuses, or extra systems, are left without a pairing.
             var stack = new Stack<Bonus>(AwardService.GetBonuses());
-            var sysWithoutBonus = _systems.ToList();
+            var systemsWithoutBonus = _systems.ToList();
 
-            while (stack.Any() && sysWithoutBonus.Any())
+            while (stack.Any() && systemsWithoutBonus.Any())
             {
-                var nextOcc = Game.Random.Next(sysWithoutBonus.Count);
-                var occSys = sysWithoutBonus[nextOcc];
-                sysWithoutBonus.RemoveAt(nextOcc);
+                var nextIndex = Game.Random.Next(systemsWithoutBonus.Count);
+                var system = systemsWithoutBonus[nextIndex];
+                systemsWithoutBonus.RemoveAt(nextIndex);
 
                 var bonus = stack.Pop();
-                occSys.OccupyBonus = bonus;
+                system.OccupyBonus = bonus;
             }
         }
 

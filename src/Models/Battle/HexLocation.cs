@@ -116,12 +116,12 @@ namespace EmpireOfSmoke.Models.Battle
             Func<Point, Point> fix = p => new Point(p.X, p.Y + Math.Floor(p.X/2.0));
             start = fix(start);
             end = fix(end);
-            var deltRise = new Point(end.X - start.X, end.Y - start.Y);
+            var delta = new Point(end.X - start.X, end.Y - start.Y);
 
-            if ((deltRise.X > 0 && deltRise.Y > 0) || (deltRise.X <= 0 && deltRise.Y <= 0))
-                return Math.Max(Math.Abs(deltRise.X), Math.Abs(deltRise.Y));
+            if ((delta.X > 0 && delta.Y > 0) || (delta.X <= 0 && delta.Y <= 0))
+                return Math.Max(Math.Abs(delta.X), Math.Abs(delta.Y));
             else
-                return Math.Abs(deltRise.X) + Math.Abs(deltRise.Y);
+                return Math.Abs(delta.X) + Math.Abs(delta.Y);
         }
 
         public double GetAngle([NotNull] HexLocation a_other)
