@@ -44,7 +44,7 @@ namespace EmpireOfSmoke
             // Show activities at this base
             foreach (var activity in _starBase.AvailableActivities)
             {
-                Activies.Items.Add(activity);
+                Activities.Items.Add(activity);
             }
 
             // Mark current system
