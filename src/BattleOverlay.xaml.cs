@@ -47,7 +47,7 @@ namespace EmpireOfSmoke
             var newPieces = new List<GamePiece>();
 
             // Pieces are expanded into their battle pieces, so a squadron fights as its fighters.
-            newPieces.AddRange(a_pieces.SelectMany(piece => piece.BattlePieces, (piece, battlePiece) => battlePiece));
+            newPieces.AddRange(a_pieces.SelectMany(piece => piece.BattlePieces));
 
             _race   = a_race;
             _pieces = newPieces;
@@ -246,7 +246,7 @@ namespace EmpireOfSmoke
 
         public IEnumerable<GamePiece> Pieces
         {
-            get { return _battleRaces.SelectMany(race => race.Pieces, (race, piece) => piece); }
+            get { return _battleRaces.SelectMany(race => race.Pieces); }
         }
 
         public void MoveTo(GamePiece a_piece, HexLocation a_location)
@@ -302,11 +302,7 @@ namespace EmpireOfSmoke
 
             foreach (var stepLocation in locations)
             {
-                var action = default(Action<StepButton>);
-
-                action = new Action<StepButton>(b => OnStepButtonClicked(a_ship, stepLocation));
-
-                var stepButton = new StepButton(action) { };
+                var stepButton = new StepButton(b => OnStepButtonClicked(a_ship, stepLocation));
 
                 HexGrid.SetLocation(stepButton, stepLocation);
 
@@ -320,11 +316,7 @@ namespace EmpireOfSmoke
 
             foreach (var target in targets)
             {
-                var action = default(Action<TargetButton>);
-
-                action = new Action<TargetButton>(b => OnTargetButtonClicked(a_ship, target));
-
-                var targetButton = new TargetButton(action) { };
+                var targetButton = new TargetButton(b => OnTargetButtonClicked(a_ship, target));
 
                 HexGrid.SetLocation(targetButton, Hex.GetPieceLocation(target));
 
@@ -344,11 +336,7 @@ namespace EmpireOfSmoke
 
             foreach (var target in targets)
             {
-                var action = default(Action<TargetButton>);
-
-                action = new Action<TargetButton>(b => OnTargetButtonClicked(a_starBase, target));
-
-                var targetButton = new TargetButton(action) { };
+                var targetButton = new TargetButton(b => OnTargetButtonClicked(a_starBase, target));
 
                 HexGrid.SetLocation(targetButton, Hex.GetPieceLocation(target));
 

@@ -131,9 +131,8 @@ namespace EmpireOfSmoke
         {
             var location = GetPieceLocation(a_piece);
             IEnumerable<HexLocation> locations = Children.OfType<HexCell>()
-                .Select(cell => new { cell, loc = GetLocation(cell) })
-                .Where(b => b.loc.GetDistance(location) <= a_steps + 0.0001)
-                .Select(b => b.loc);
+                .Select(cell => GetLocation(cell))
+                .Where(loc => loc.GetDistance(location) <= a_steps + 0.0001);
             // Drops cells held by living pieces.
             locations = locations.Where(neighbor => GetPieceAt(neighbor) == null);
             // Materialised so the per-cell GetPieceAt scans run once, not on every enumeration.

@@ -85,13 +85,13 @@ namespace EmpireOfSmoke
 
         private void UpdateRace()
         {
-            string imageSourceValue = "";
+            string imageSourceValue;
 
             // Systems hidden from the player always show the gray image at half opacity, whoever
             // owns them, so ownership does not leak.
             if (!Game.Current.IsPlayerVisible(_planetSystem))
             {
-                imageSourceValue = string.Format("/Images/Systems/System.Gray.png");
+                imageSourceValue = "/Images/Systems/System.Gray.png";
                 PlanetImage.Opacity = 0.5;
             }
             else
@@ -105,7 +105,7 @@ namespace EmpireOfSmoke
                 }
                 else
                 {
-                    imageSourceValue = string.Format("/Images/Systems/System.Gray.png");
+                    imageSourceValue = "/Images/Systems/System.Gray.png";
                     PlanetImage.Opacity = 1.0;
                 }
             }

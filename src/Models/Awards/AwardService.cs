@@ -39,7 +39,7 @@ namespace EmpireOfSmoke.Models.Awards
         /// </summary>
         public static int AugmentFiringDistance(this Ship a_ship)
         {
-            var modified = (double)a_ship.FiringDistance;
+            var modified = a_ship.FiringDistance;
 
             foreach (var bonus in a_ship.Race.Bonuses.OfType<ShipBonus>())
             {
@@ -51,7 +51,7 @@ namespace EmpireOfSmoke.Models.Awards
 
         public static int AugmentFiringDistance(this StarBase a_starBase)
         {
-            var modified = (double)a_starBase.FiringDistance;
+            var modified = a_starBase.FiringDistance;
 
             foreach (var bonus in a_starBase.Race.Bonuses.OfType<StarBaseBonus>())
             {
