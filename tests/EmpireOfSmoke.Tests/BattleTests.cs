@@ -153,7 +153,7 @@ namespace EmpireOfSmoke.Tests
         public void Battle_ASquadronFightsThroughItsFightersToTheEnd()
         {
             var page = Play.Start();
-            var system = JobTests.Unowned;
+            var system = GameTests.Unowned;
             var races = Game.Current.SystemMap.Systems.Select(s => s.Owner).Where(r => r != null && r != Game.Current.PlayerRace).ToArray();
             var members = new[] { Game.Current.CreateFighter(races[0], system), Game.Current.CreateFighter(races[0], system) };
             var squadron = Game.Current.CreateSquadron(races[0], system, members);

@@ -68,7 +68,7 @@ namespace EmpireOfSmoke.Tests
             Play.Start();
             var system = Game.Current.SystemMap.Systems.First(s => s.Owner == null && s.OccupyBonus != null);
             var race = Game.Current.PlayerRace;
-            var computer = JobTests.Computer;
+            var computer = GameTests.Computer;
 
             system.ChangeOwner(computer);
             system.ChangeOwner(race);
@@ -281,7 +281,7 @@ namespace EmpireOfSmoke.Tests
         public void Controllers_ActOnlyOnIdleActivities()
         {
             Play.Start();
-            var home = JobTests.Home;
+            var home = GameTests.Home;
             var ui = new UiHarness();
             var player = new PlayerController(ui);
             var fighter = Game.Current.CreateFighter(Game.Current.PlayerRace, home);

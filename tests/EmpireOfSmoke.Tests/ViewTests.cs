@@ -24,8 +24,8 @@ namespace EmpireOfSmoke.Tests
         {
             Play.Start();
             var player = Game.Current.PlayerRace;
-            var home = JobTests.Home;
-            var unowned = JobTests.Unowned;
+            var home = GameTests.Home;
+            var unowned = GameTests.Unowned;
             const Visibility on = Visibility.Visible, off = Visibility.Collapsed;
 
             Assert.Equal(new[] { on, off, off, off }, Orders(Game.Current.CreateSleeper(player, unowned)));
@@ -63,11 +63,11 @@ namespace EmpireOfSmoke.Tests
         {
             Play.Start();
             var hidden = Game.Current.SystemMap.Systems.First(system => !Game.Current.IsPlayerVisible(system));
-            var neighbour = Game.Current.SystemMap.GetConnectedSystems(JobTests.Home).First(system => system.Owner == null);
-            Game.Current.CreateFighter(JobTests.Computer, hidden);
+            var neighbour = Game.Current.SystemMap.GetConnectedSystems(GameTests.Home).First(system => system.Owner == null);
+            Game.Current.CreateFighter(GameTests.Computer, hidden);
             var hiddenControl = new PlanetSystemControl(hidden);
             var neighbourControl = new PlanetSystemControl(neighbour);
-            var homeControl = new PlanetSystemControl(JobTests.Home);
+            var homeControl = new PlanetSystemControl(GameTests.Home);
 
             Game.Current.Refresh();
             Assert.Equal(Visibility.Visible, hiddenControl.Question.Visibility);

@@ -13,9 +13,9 @@ using Xunit;
 namespace EmpireOfSmoke.Tests
 {
     /// <summary>
-    /// One short test a job of the game, played through the page as the host plays it.
+    /// One short test of each thing the game does, played through the page as the host plays it.
     /// </summary>
-    public class JobTests
+    public class GameTests
     {
         internal static PlanetSystem Home
         {
