@@ -10,25 +10,24 @@ namespace EmpireOfSmoke.Helpers
         /// </summary>
         public static Color FromAhls ( double a_alpha, double a_hue, double a_saturation, double a_lightness )
         {
-            double temp_b = 0;
+            double upper = 0;
             if ( a_lightness < 0.5 )
             {
-                temp_b = a_lightness * ( 1 + a_saturation );
+                upper = a_lightness * ( 1 + a_saturation );
             }
             else
             {
-                temp_b = a_lightness + a_saturation - a_lightness * a_saturation;
+                upper = a_lightness + a_saturation - a_lightness * a_saturation;
             }
 
-            // temp_b is the upper and temp_a the lower channel bound; with lightness 0.5 and
-            // saturation 1 they are 1 and 0.
-            double temp_a = 2.0 * a_lightness - temp_b;
+            // With lightness 0.5 and saturation 1 the upper and lower channel bounds are 1 and 0.
+            double lower = 2.0 * a_lightness - upper;
 
             double hue = a_hue / 360.0;
 
-            double componentR = GetComponent ( Norm ( hue + 0.3333333333333333 ), temp_a, temp_b );
-            double componentG = GetComponent ( Norm ( hue ), temp_a, temp_b );
-            double componentB = GetComponent ( Norm ( hue - 0.3333333333333333 ), temp_a, temp_b );
+            double componentR = GetComponent ( Norm ( hue + 1.0 / 3.0 ), lower, upper );
+            double componentG = GetComponent ( Norm ( hue ), lower, upper );
+            double componentB = GetComponent ( Norm ( hue - 1.0 / 3.0 ), lower, upper );
 
             return Color.FromArgb ( PctToByte ( a_alpha ), PctToByte ( componentR ), PctToByte ( componentG ),
                 PctToByte ( componentB ) );
@@ -39,7 +38,7 @@ namespace EmpireOfSmoke.Helpers
         /// </summary>
         static double GetComponent ( double tc, double p, double q )
         {
-            if ( tc < 0.16666666666666666 )
+            if ( tc < 1.0 / 6.0 )
             {
                 return p + ( ( q - p ) * 6 * tc );
             }
@@ -47,9 +46,9 @@ namespace EmpireOfSmoke.Helpers
             {
                 return q;
             }
-            else if ( tc < 0.6666666666666666 )
+            else if ( tc < 2.0 / 3.0 )
             {
-                return p + ( ( q - p ) * 6 * ( 0.6666666666666666 - tc ) );
+                return p + ( ( q - p ) * 6 * ( 2.0 / 3.0 - tc ) );
             }
             else
             {
